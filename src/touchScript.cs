@@ -176,10 +176,9 @@ public class touchScript : MonoBehaviour
         yield return new WaitForSeconds(waitTime);
         while (true)
         {
-            // The int overload of Random.Range excludes its upper bound, so the last tyre entry is
-            // never picked; the loop needs at least two distinct positions among the rest or it
-            // never ends.
-            int index = UnityEngine.Random.Range(0, tyre.Length - 1);
+            // The int overload of Random.Range excludes its upper bound, so any tyre entry can be
+            // picked; the loop needs at least two distinct positions or it never ends.
+            int index = UnityEngine.Random.Range(0, tyre.Length);
             if (target.transform.position != tyre[index].transform.position)
             {   
                 target.transform.position = tyre[index].transform.position;
