@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using cn.sharesdk.unity3d;
 using UnityEngine;
@@ -210,22 +211,22 @@ public class Scene
                 Click(w[1]);
                 return;
             case "tap":
-                Input.Tap(float.Parse(w[1]), float.Parse(w[2]));
+                Input.Tap(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture));
                 break;
             case "key":
                 Input.PressKey(Enum.Parse<KeyCode>(w[1]));
                 break;
             case "press":
-                Input.BeginTouch(int.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]));
+                Input.BeginTouch(int.Parse(w[1]), float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture));
                 break;
             case "drag":
-                Input.MoveTouch(int.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]));
+                Input.MoveTouch(int.Parse(w[1]), float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture));
                 break;
             case "release":
                 Input.EndTouch(int.Parse(w[1]));
                 break;
             case "wait":
-                Engine.Run(double.Parse(w[1]));
+                Engine.Run(double.Parse(w[1], CultureInfo.InvariantCulture));
                 return;
             case "show":
                 foreach (GameObject root in Engine.roots)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using AppodealAds.Unity.Api;
@@ -82,7 +83,7 @@ public class gunInfo : MonoBehaviour
 
     /// <summary>
     /// Reads the gun at [currenTypeIndex][currentGunIndex]. capacity, Hight and Recoil are stored
-    /// as strings and parsed with the device culture, so a bad value throws here. Name doubles as
+    /// as strings and parsed with a dot for decimals, so a bad value throws here. Name doubles as
     /// the Audio/ and GunImage/ resource path, and a missing resource gives a null clip or sprite.
     /// </summary>
     void DecodingJson(JSONObject obj)
@@ -103,8 +104,8 @@ public class gunInfo : MonoBehaviour
         JSONObject mG17 = pistolObj.list[currentGunIndex];
         currentType = mG17.GetField("Type").str;
         currentCapacity = int.Parse(mG17.GetField("capacity").str);
-        currentHight = float.Parse(mG17.GetField("Hight").str);
-        recoil = float.Parse(mG17.GetField("Recoil").str);
+        currentHight = float.Parse(mG17.GetField("Hight").str, CultureInfo.InvariantCulture);
+        recoil = float.Parse(mG17.GetField("Recoil").str, CultureInfo.InvariantCulture);
         string name = mG17.GetField("Name").str;
         string infotext = "Type:<color=red>" + currentType + "</color>        Place of origin:<color=red>"
             + mG17.GetField("Place of origin").str + " </color>        Capacity:<color=red> " + currentCapacity + " </color>         Cartridge:<color=red> "

@@ -23,7 +23,7 @@ public class gunscript : MonoBehaviour
             // camera's world space.
             Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             BoxCollider2D col = GetComponent<BoxCollider2D>();
-            if (this.gameObject.activeSelf && col.OverlapPoint(mousePos))
+            if (obj != null && this.gameObject.activeSelf && col.OverlapPoint(mousePos))
             { //点击到枪的区域
                 Debug.Log("枪支被点击被点击");
                 gunInfo pi = obj.GetComponent<gunInfo>();

@@ -129,6 +129,7 @@ public class touchScript : MonoBehaviour
                     // for example two ring-9 hits.
                     if (currentTargetHit >= 10)
                     {
+                        currentTargetHit = 0;
                         currentScore += 1;
                         if (currentScore > best)
                         {
@@ -269,11 +270,15 @@ public class touchScript : MonoBehaviour
 
             Debug.Log("当前=" + fixedX + "    eulerAnglesy=" + fixedY);
 
-            // A jump of more than 100 degrees is taken as the pitch wrapping around 0/360, and the
-            // recoil step is skipped for that tick.
+            // A jump of more than 100 degrees is an angle wrapping around 0/360, so it is taken a
+            // full turn back to beginPoint's side and the kick and return stay small.
             if(Math.Abs(beginPoint.x - fixedX) > 100)
             {
-                return;
+                fixedX += beginPoint.x > fixedX ? 360 : -360;
+            }
+            if(Math.Abs(beginPoint.y - fixedY) > 100)
+            {
+                fixedY += beginPoint.y > fixedY ? 360 : -360;
             }
             if (shakeTime >= 20)
             {

@@ -622,7 +622,7 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object other) => other is Vector3 v && this == v;
         public override int GetHashCode() => (x, y, z).GetHashCode();
-        public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##})";
+        public override string ToString() => FormattableString.Invariant($"({x:0.##}, {y:0.##}, {z:0.##})");
     }
 
     /// <summary>A rotation kept as Euler angles in [0, 360).</summary>
@@ -661,7 +661,7 @@ namespace UnityEngine
         public float r, g, b, a;
         public static Color blue => new Color { b = 1, a = 1 };
         public static Color white => new Color { r = 1, g = 1, b = 1, a = 1 };
-        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
+        public override string ToString() => FormattableString.Invariant($"RGBA({r}, {g}, {b}, {a})");
     }
 
     public static class Mathf

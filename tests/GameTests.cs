@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -14,6 +15,7 @@ public class GameTests : IDisposable
 {
     readonly TextWriter stdout = Console.Out;
     readonly StringWriter output = new StringWriter();
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
     Scene scene;
 
     public GameTests()
@@ -26,6 +28,7 @@ public class GameTests : IDisposable
     public void Dispose()
     {
         Console.SetOut(stdout);
+        CultureInfo.CurrentCulture = culture;
     }
 
     void Do(params string[] commands)
@@ -170,6 +173,17 @@ public class GameTests : IDisposable
     }
 
     [Fact]
+    public void GunDataReadsTheSameWhereTheDecimalSeparatorIsAComma()
+    {
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        Browse(loaded: true);
+        Assert.Equal(new Vector3(-2.5f, 0.4f, 10), scene.browse.fire.transform.position);
+    }
+
+    [Fact]
     public void AnEmptyShotgunDryFires()
     {
         Browse();
@@ -242,6 +256,21 @@ public class GameTests : IDisposable
     }
 
     [Fact]
+    public void RecoilAcrossTheZeroAngleComesBackTheShortWay()
+    {
+        Range();
+        scene.camera2.transform.rotation = Quaternion.Euler(new Vector3(1, 0, 0));
+        Do("press 1 1000 200", "release 1", "wait 0.2");
+        Assert.InRange(scene.camera2.transform.eulerAngles.x, 358, 360);
+        // The yaw that the jitter of a long hold leaves just below 0.
+        scene.camera2.transform.rotation = Quaternion.Euler(new Vector3(scene.camera2.transform.eulerAngles.x, 359.7f, 0));
+        Do("wait 0.2");
+        Assert.InRange((scene.camera2.transform.eulerAngles.y + 1) % 360, 0, 2);
+        Do("wait 0.5");
+        Assert.Equal(new Vector3(1, 0, 0), scene.camera2.transform.eulerAngles);
+    }
+
+    [Fact]
     public void HeldFireEmptiesTheMagazineLabelThenClicks()
     {
         Do("wait 3.5", "click Right", "wait 1", "click Task", "wait 0.1");
@@ -263,7 +292,7 @@ public class GameTests : IDisposable
             ShootAt(offset);
             return (int)points.GetValue(scene.range);
         }
-        Assert.Equal(new[] { 5, 4, 3, 2, 0, 10 }, new[] { 0.15f, 0.25f, 0.35f, 0.45f, 0.6f, 0.05f }.Select(PointsAt));
+        Assert.Equal(new[] { 5, 4, 3, 2, 0 }, new[] { 0.15f, 0.25f, 0.35f, 0.45f, 0.6f }.Select(PointsAt));
     }
 
     [Fact]
