@@ -27,7 +27,7 @@ public class gunInfo : MonoBehaviour
     private string currentType;
     public AudioClip click;
     private JSONObject jsonObject;
-    private int currenTypeIndex = 0;
+    private int currentTypeIndex = 0;
     private bool canfire;
     public GameObject camera1;
     public GameObject camera2;
@@ -82,7 +82,7 @@ public class gunInfo : MonoBehaviour
     private float lastIsDownTime = 0.0f;
 
     /// <summary>
-    /// Reads the gun at [currenTypeIndex][currentGunIndex]. capacity, Hight and Recoil are stored
+    /// Reads the gun at [currentTypeIndex][currentGunIndex]. capacity, Hight and Recoil are stored
     /// as strings and parsed with a dot for decimals, so a bad value throws here. Name doubles as
     /// the Audio/ and GunImage/ resource path, and a missing resource gives a null clip or sprite.
     /// </summary>
@@ -91,7 +91,7 @@ public class gunInfo : MonoBehaviour
         for (int i = 0; i < typeButton.Length; i++)
         {
             Text target = typeButton[i].GetComponentInChildren<Text>();
-            if (i == currenTypeIndex)
+            if (i == currentTypeIndex)
             {
                 target.color = Color.blue;
             }
@@ -100,7 +100,7 @@ public class gunInfo : MonoBehaviour
                 target.color = Color.white;
             }
         }
-        JSONObject pistolObj = obj.list[currenTypeIndex];
+        JSONObject pistolObj = obj.list[currentTypeIndex];
         JSONObject mG17 = pistolObj.list[currentGunIndex];
         currentType = mG17.GetField("Type").str;
         currentCapacity = int.Parse(mG17.GetField("capacity").str);
@@ -163,10 +163,10 @@ public class gunInfo : MonoBehaviour
         // Category buttons only reset the indices and start the swap animation. The new gun's data
         // loads in animationenEnd when that animation ends. Tapping the category already shown
         // does nothing.
-        if (currenTypeIndex != 0 && (Time.time - lastIsDownTime > 0.8))
+        if (currentTypeIndex != 0 && (Time.time - lastIsDownTime > 0.8))
         {
             buttonClicked();
-            currenTypeIndex = 0;
+            currentTypeIndex = 0;
             currentGunIndex = 0;
             Animator lid = currentSprite.GetComponent<Animator>();
             lid.SetInteger("state", 1);
@@ -176,10 +176,10 @@ public class gunInfo : MonoBehaviour
     }
     public void ShotgunButtonClick()
     {
-        if (currenTypeIndex != 1 && (Time.time - lastIsDownTime > 0.8))
+        if (currentTypeIndex != 1 && (Time.time - lastIsDownTime > 0.8))
         {
             buttonClicked();
-            currenTypeIndex = 1;
+            currentTypeIndex = 1;
             currentGunIndex = 0;
             Animator lid = currentSprite.GetComponent<Animator>();
             lid.SetInteger("state", 1);
@@ -189,10 +189,10 @@ public class gunInfo : MonoBehaviour
     }
     public void MachinegunButtonClick()
     {
-        if (currenTypeIndex != 2 && (Time.time - lastIsDownTime > 0.8))
+        if (currentTypeIndex != 2 && (Time.time - lastIsDownTime > 0.8))
         {
             buttonClicked();
-            currenTypeIndex = 2;
+            currentTypeIndex = 2;
             currentGunIndex = 0;
             Animator lid = currentSprite.GetComponent<Animator>();
             lid.SetInteger("state", 1);
@@ -202,10 +202,10 @@ public class gunInfo : MonoBehaviour
     }
     public void RifleButtonClick()
     {
-        if (currenTypeIndex != 3 && (Time.time - lastIsDownTime > 0.8))
+        if (currentTypeIndex != 3 && (Time.time - lastIsDownTime > 0.8))
         {
             buttonClicked();
-            currenTypeIndex = 3;
+            currentTypeIndex = 3;
             currentGunIndex = 0;
             Animator lid = currentSprite.GetComponent<Animator>();
             lid.SetInteger("state", 1);
@@ -226,8 +226,8 @@ public class gunInfo : MonoBehaviour
             if (resetButton.gameObject.activeSelf == true)
             {//表示换弹被点击过，并且已经触发
                 GameObject target = Bullets;
-                int clidrenNumber = target.transform.childCount;
-                for (int i = clidrenNumber - 1; i >= 0; i--)
+                int childrenNumber = target.transform.childCount;
+                for (int i = childrenNumber - 1; i >= 0; i--)
                 {
                     Destroy(Bullets.transform.GetChild(i).gameObject);
                 }
@@ -313,8 +313,8 @@ public class gunInfo : MonoBehaviour
         {
             Animator lid = image.GetComponent<Animator>();
             GameObject target = Bullets;
-            int clidrenNumber = target.transform.childCount;
-            for (int i = clidrenNumber - 1; i >= 0; i--)
+            int childrenNumber = target.transform.childCount;
+            for (int i = childrenNumber - 1; i >= 0; i--)
             {
                 Destroy(Bullets.transform.GetChild(i).gameObject);
             }
@@ -458,7 +458,7 @@ public class gunInfo : MonoBehaviour
             // rightButtonClick wraps the other way with modulo.
             if ((currentGunIndex = (currentGunIndex - 1)) < 0)
             {
-                JSONObject pistolObj = jsonObject.list[currenTypeIndex];
+                JSONObject pistolObj = jsonObject.list[currentTypeIndex];
                 currentGunIndex = pistolObj.list.Count - 1;
             }
             Animator lid = currentSprite.GetComponent<Animator>();
@@ -476,8 +476,8 @@ public class gunInfo : MonoBehaviour
         AudioSource audioSource = currentSprite.GetComponent<AudioSource>();
         audioSource.PlayOneShot(reloadSound, 1.0f);
         GameObject target = Bullets;
-        int clidrenNumber = target.transform.childCount;
-        for (int i = clidrenNumber - 1; i >= 0; i--)
+        int childrenNumber = target.transform.childCount;
+        for (int i = childrenNumber - 1; i >= 0; i--)
         {
             Destroy(Bullets.transform.GetChild(i).gameObject);
         }
@@ -508,7 +508,7 @@ public class gunInfo : MonoBehaviour
         if (Time.time - lastIsDownTime > 0.8)
         {
             buttonClicked();
-            JSONObject pistolObj = jsonObject.list[currenTypeIndex];
+            JSONObject pistolObj = jsonObject.list[currentTypeIndex];
             currentGunIndex = (currentGunIndex + 1) % pistolObj.list.Count;
             Animator lid = currentSprite.GetComponent<Animator>();
             lid.SetInteger("state", 1);

@@ -46,7 +46,7 @@ public class touchScript : MonoBehaviour
 
     public float recoil;
 
-    float gundltaHingt = 0;     //回弹
+    float gunDeltaHeight = 0;     //回弹
 
     Vector3 beginPoint;         //开枪开始的视角角度
 
@@ -66,13 +66,13 @@ public class touchScript : MonoBehaviour
         String[] str = bulletText.text.Split('/');
         int remainBullet = int.Parse(str[0]);
 
-        AudioSource audioSouse = GetComponent<AudioSource>();
+        AudioSource audioSource = GetComponent<AudioSource>();
         // The post-decrement tests the old count; with 1 left this fires and writes 0, and at 0 it
         // plays the empty sound instead.
         if(remainBullet-- > 0)
         {
             bulletText.text = remainBullet + "/" + Capacity;
-            audioSouse.PlayOneShot(gunSound, 1F);
+            audioSource.PlayOneShot(gunSound, 1F);
 
             Animator ani = sight.GetComponent<Animator>();
             if(ani.GetInteger("sight") <= 0)
@@ -149,7 +149,7 @@ public class touchScript : MonoBehaviour
         }
         else
         {
-            audioSouse.PlayOneShot(emptySound, 1F);
+            audioSource.PlayOneShot(emptySound, 1F);
         }
         yield return 1;
     }
@@ -243,8 +243,8 @@ public class touchScript : MonoBehaviour
 
     public void buttonClicked()
     {
-        AudioSource audioSouce = GetComponent<AudioSource>();
-        audioSouce.PlayOneShot(click, 1F);
+        AudioSource audioSource = GetComponent<AudioSource>();
+        audioSource.PlayOneShot(click, 1F);
     }
     private void OnDisable()
     {
@@ -283,13 +283,13 @@ public class touchScript : MonoBehaviour
             if (shakeTime >= 20)
             {
                 float hint = recoil / 10;
-                gundltaHingt += hint;
+                gunDeltaHeight += hint;
                 Vector3 temp;
                 float boundX, boundY;
 
                 // Climbing stops once the total kick reaches 1.5 times recoil; after that the view
                 // only jitters around just above the starting angle every 8th tick.
-                if (gundltaHingt < recoil* 1.5)
+                if (gunDeltaHeight < recoil* 1.5)
                 {
                     temp = new Vector3(fixedX - hint, fixedY, 0);
                     float Xhis = fixedX - hint;
@@ -376,8 +376,8 @@ public class touchScript : MonoBehaviour
 
     public void resetButtonClick()
     {
-        AudioSource audioSouce = GetComponent<AudioSource>();
-        audioSouce.PlayOneShot(resetSound, 1F);
+        AudioSource audioSource = GetComponent<AudioSource>();
+        audioSource.PlayOneShot(resetSound, 1F);
         // A reload only rewrites the label; fire() reads its count from there.
         bulletText.text = Capacity + "/" + Capacity;
     }
@@ -407,10 +407,10 @@ public class touchScript : MonoBehaviour
 
     void Update()
     {
-        contral();
+        control();
     }
 
-    void contral()
+    void control()
     {
         float offX = 0f;
         float offY = 0f;
@@ -440,7 +440,7 @@ public class touchScript : MonoBehaviour
             {
                 fireDown = true;        //鼠标左键一直按下标志
                 fireVelocity = 0;
-                gundltaHingt = 0;
+                gunDeltaHeight = 0;
                 // Recoil and the return are measured from the angle at the moment the press began.
                 beginPoint = transform.eulerAngles;  // 如果没有回弹就显示beginPoint，如果回弹 transform.eulerAngles内记录回弹位置，beginPoint不变化。
             }
@@ -463,7 +463,7 @@ public class touchScript : MonoBehaviour
                     {
                         fireDown = true;        //鼠标左键一直按下标志
                         fireVelocity = 0;
-                        gundltaHingt = 0;
+                        gunDeltaHeight = 0;
                         beginPoint = transform.eulerAngles;
                     }
                     else if (c.phase == TouchPhase.Ended || c.phase == TouchPhase.Canceled) 
