@@ -100,18 +100,18 @@ public class gunInfo : MonoBehaviour
                 target.color = Color.white;
             }
         }
-        JSONObject pistolObj = obj.list[currentTypeIndex];
-        JSONObject mG17 = pistolObj.list[currentGunIndex];
-        currentType = mG17.GetField("Type").str;
-        currentCapacity = int.Parse(mG17.GetField("capacity").str);
-        currentHight = float.Parse(mG17.GetField("Hight").str, CultureInfo.InvariantCulture);
-        recoil = float.Parse(mG17.GetField("Recoil").str, CultureInfo.InvariantCulture);
-        string name = mG17.GetField("Name").str;
+        JSONObject typeObj = obj.list[currentTypeIndex];
+        JSONObject gunObj = typeObj.list[currentGunIndex];
+        currentType = gunObj.GetField("Type").str;
+        currentCapacity = int.Parse(gunObj.GetField("capacity").str);
+        currentHight = float.Parse(gunObj.GetField("Hight").str, CultureInfo.InvariantCulture);
+        recoil = float.Parse(gunObj.GetField("Recoil").str, CultureInfo.InvariantCulture);
+        string name = gunObj.GetField("Name").str;
         string infotext = "Type:<color=red>" + currentType + "</color>        Place of origin:<color=red>"
-            + mG17.GetField("Place of origin").str + " </color>        Capacity:<color=red> " + currentCapacity + " </color>         Cartridge:<color=red> "
-            + mG17.GetField("Cartridge").str +
-            " </color>         Muzzle velocity:<color=red> " + mG17.GetField("Muzzle velocity").str + " </color>      Weight: <color=red> " + mG17.GetField("Weight").str + " </color>         Others:<color=red> " +
-            mG17.GetField("Others").str + " </color> ";
+            + gunObj.GetField("Place of origin").str + " </color>        Capacity:<color=red> " + currentCapacity + " </color>         Cartridge:<color=red> "
+            + gunObj.GetField("Cartridge").str +
+            " </color>         Muzzle velocity:<color=red> " + gunObj.GetField("Muzzle velocity").str + " </color>      Weight: <color=red> " + gunObj.GetField("Weight").str + " </color>         Others:<color=red> " +
+            gunObj.GetField("Others").str + " </color> ";
         infoText.text = infotext;
         ((Text)gunName.GetComponentInChildren(typeof(Text))).text = name;
         gunNameText.text = name;
@@ -139,8 +139,8 @@ public class gunInfo : MonoBehaviour
         // ready pose.
         if (resetButton.gameObject.activeSelf)
         {
-            Animator lid = currentSprite.GetComponent<Animator>();
-            lid.SetBool("ready_fire", true);
+            Animator anim = currentSprite.GetComponent<Animator>();
+            anim.SetBool("ready_fire", true);
         }
     }
     public void exitGameClick()
@@ -168,8 +168,8 @@ public class gunInfo : MonoBehaviour
             buttonClicked();
             currentTypeIndex = 0;
             currentGunIndex = 0;
-            Animator lid = currentSprite.GetComponent<Animator>();
-            lid.SetInteger("state", 1);
+            Animator anim = currentSprite.GetComponent<Animator>();
+            anim.SetInteger("state", 1);
             lastIsDownTime = Time.time;
             selectTimes++;
         }
@@ -181,8 +181,8 @@ public class gunInfo : MonoBehaviour
             buttonClicked();
             currentTypeIndex = 1;
             currentGunIndex = 0;
-            Animator lid = currentSprite.GetComponent<Animator>();
-            lid.SetInteger("state", 1);
+            Animator anim = currentSprite.GetComponent<Animator>();
+            anim.SetInteger("state", 1);
             lastIsDownTime = Time.time;
             selectTimes++;
         }
@@ -194,8 +194,8 @@ public class gunInfo : MonoBehaviour
             buttonClicked();
             currentTypeIndex = 2;
             currentGunIndex = 0;
-            Animator lid = currentSprite.GetComponent<Animator>();
-            lid.SetInteger("state", 1);
+            Animator anim = currentSprite.GetComponent<Animator>();
+            anim.SetInteger("state", 1);
             lastIsDownTime = Time.time;
             selectTimes++;
         }
@@ -207,8 +207,8 @@ public class gunInfo : MonoBehaviour
             buttonClicked();
             currentTypeIndex = 3;
             currentGunIndex = 0;
-            Animator lid = currentSprite.GetComponent<Animator>();
-            lid.SetInteger("state", 1);
+            Animator anim = currentSprite.GetComponent<Animator>();
+            anim.SetInteger("state", 1);
             lastIsDownTime = Time.time;
             selectTimes++;
         }
@@ -222,7 +222,7 @@ public class gunInfo : MonoBehaviour
         if (Time.time - lastIsDownTime > 0.8)
         {
             buttonClicked();
-            Animator lid = image.GetComponent<Animator>();
+            Animator imageAnim = image.GetComponent<Animator>();
             if (resetButton.gameObject.activeSelf == true)
             {//表示换弹被点击过，并且已经触发
                 GameObject target = Bullets;
@@ -234,7 +234,7 @@ public class gunInfo : MonoBehaviour
                 Bullets.SetActive(false);
                 resetButton.gameObject.SetActive(false);
                 fireButton.gameObject.SetActive(false);
-                lid.SetInteger("state", 0);
+                imageAnim.SetInteger("state", 0);
                 Animator anim = currentSprite.GetComponent<Animator>();
                 anim.SetBool("ready_fire", false);
             }
@@ -267,8 +267,8 @@ public class gunInfo : MonoBehaviour
         leftButton.gameObject.SetActive(false);
         rightButton.gameObject.SetActive(false);
         panel.SetActive(false);
-        Animator lid = image.GetComponent<Animator>();
-        lid.SetInteger("state", 1);
+        Animator imageAnim = image.GetComponent<Animator>();
+        imageAnim.SetInteger("state", 1);
     }
     /// <summary>
     /// Hands capacity, sound and recoil to touchScript, then swaps cameras and canvases.
@@ -311,7 +311,7 @@ public class gunInfo : MonoBehaviour
         buttonClicked();
         if (resetButton.gameObject.activeSelf == true)
         {
-            Animator lid = image.GetComponent<Animator>();
+            Animator imageAnim = image.GetComponent<Animator>();
             GameObject target = Bullets;
             int childrenNumber = target.transform.childCount;
             for (int i = childrenNumber - 1; i >= 0; i--)
@@ -321,7 +321,7 @@ public class gunInfo : MonoBehaviour
             Bullets.SetActive(false);
             resetButton.gameObject.SetActive(false);
             fireButton.gameObject.SetActive(false);
-            lid.SetInteger("state", 0);
+            imageAnim.SetInteger("state", 0);
             Animator anim = currentSprite.GetComponent<Animator>();
             anim.SetBool("ready_fire", false);
             goToTask = true;
@@ -458,11 +458,11 @@ public class gunInfo : MonoBehaviour
             // rightButtonClick wraps the other way with modulo.
             if ((currentGunIndex = (currentGunIndex - 1)) < 0)
             {
-                JSONObject pistolObj = jsonObject.list[currentTypeIndex];
-                currentGunIndex = pistolObj.list.Count - 1;
+                JSONObject typeObj = jsonObject.list[currentTypeIndex];
+                currentGunIndex = typeObj.list.Count - 1;
             }
-            Animator lid = currentSprite.GetComponent<Animator>();
-            lid.SetInteger("state", 1);
+            Animator anim = currentSprite.GetComponent<Animator>();
+            anim.SetInteger("state", 1);
             lastIsDownTime = Time.time;
             selectTimes++;
         }
@@ -508,10 +508,10 @@ public class gunInfo : MonoBehaviour
         if (Time.time - lastIsDownTime > 0.8)
         {
             buttonClicked();
-            JSONObject pistolObj = jsonObject.list[currentTypeIndex];
-            currentGunIndex = (currentGunIndex + 1) % pistolObj.list.Count;
-            Animator lid = currentSprite.GetComponent<Animator>();
-            lid.SetInteger("state", 1);
+            JSONObject typeObj = jsonObject.list[currentTypeIndex];
+            currentGunIndex = (currentGunIndex + 1) % typeObj.list.Count;
+            Animator anim = currentSprite.GetComponent<Animator>();
+            anim.SetInteger("state", 1);
             lastIsDownTime = Time.time;
             selectTimes++;
         }
@@ -524,8 +524,8 @@ public class gunInfo : MonoBehaviour
     {
         if (Time.time - lastIsDownTime > 0.8)
         {
-            Animator lid = gun_Info.GetComponent<Animator>();
-            lid.SetBool("show", true);
+            Animator infoAnim = gun_Info.GetComponent<Animator>();
+            infoAnim.SetBool("show", true);
             currentSprite.SetActive(false);
             lastIsDownTime = Time.time;
         }
@@ -534,8 +534,8 @@ public class gunInfo : MonoBehaviour
     {
         if (Time.time - lastIsDownTime > 0.8)
         {
-            Animator lid = gun_Info.GetComponent<Animator>();
-            lid.SetBool("show", false);
+            Animator infoAnim = gun_Info.GetComponent<Animator>();
+            infoAnim.SetBool("show", false);
             lastIsDownTime = Time.time;
         }
     }
@@ -544,8 +544,8 @@ public class gunInfo : MonoBehaviour
         currentSprite.SetActive(true);
         if (resetButton.gameObject.activeSelf)
         {
-            Animator lid = currentSprite.GetComponent<Animator>();
-            lid.SetBool("ready_fire", true);
+            Animator anim = currentSprite.GetComponent<Animator>();
+            anim.SetBool("ready_fire", true);
         }
     }
     /// <summary>
@@ -554,8 +554,8 @@ public class gunInfo : MonoBehaviour
     public void animationenEnd()
     {
         DecodingJson(jsonObject);
-        Animator lid = currentSprite.GetComponent<Animator>();
-        lid.SetInteger("state", 0);
+        Animator anim = currentSprite.GetComponent<Animator>();
+        anim.SetInteger("state", 0);
     }
     
 }

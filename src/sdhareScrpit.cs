@@ -56,8 +56,8 @@ public class sdhareScrpit : MonoBehaviour,IInterstitialAdListener,IPermissionGra
             {
                 if (!isBack)
                 {
-                    gunInfo gunscript = mainCanvas.GetComponent<gunInfo>();
-                    gunscript.readyToFire123();
+                    gunInfo info = mainCanvas.GetComponent<gunInfo>();
+                    info.readyToFire123();
                 }
                 else
                 {
@@ -102,10 +102,10 @@ public class sdhareScrpit : MonoBehaviour,IInterstitialAdListener,IPermissionGra
     public void shareButtonClick()
     {
         ShareContent content = new ShareContent();
-        gunInfo gunscript = mainCanvas.GetComponent<gunInfo>();
-        content.SetText("I am playing gun simulator, this is a funny app. app link:" + gunscript.evaluateURL);
+        gunInfo info = mainCanvas.GetComponent<gunInfo>();
+        content.SetText("I am playing gun simulator, this is a funny app. app link:" + info.evaluateURL);
         content.SetTitle("Gun Simulator");
-        content.SetAddress(gunscript.evaluateURL);
+        content.SetAddress(info.evaluateURL);
         content.SetShareType(SHARE_TYPE_LINK);
         ssdk.ShowShareContentEditor(PlatformType.Facebook, content);
     }

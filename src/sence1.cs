@@ -10,7 +10,7 @@ using UnityEngine.UI;
 public class sence1 : MonoBehaviour
 {
     public Text text;
-    private int jishi = 0;
+    private int ticks = 0;
     public int loadTime;
     public Image backGroud;
     public GameObject gun;
@@ -28,7 +28,7 @@ public class sence1 : MonoBehaviour
         Slider slider = GetComponent<Slider>();
         // The bar updates only on ticks divisible by a random divisor between 1 and 20, so it
         // advances in uneven jumps. With loadTime 5 at 2.5 s it shows 50%.
-        if (Time.realtimeSinceStartup < loadTime && jishi % (int)Random.Range(1, 20) == 0)
+        if (Time.realtimeSinceStartup < loadTime && ticks % (int)Random.Range(1, 20) == 0)
         {//计时事件只在加载时间内
             float test = Time.realtimeSinceStartup / loadTime * 100;
             int a = (int)test;
@@ -41,11 +41,11 @@ public class sence1 : MonoBehaviour
             load = true;
             slider.value = 100;
             text.text = "100%";
-            StartCoroutine(changeTarget(0.15f));//广告延迟操作
+            StartCoroutine(waitAndShowAd(0.15f));//广告延迟操作
         }
-        jishi++;
+        ticks++;
     }
-    IEnumerator changeTarget(float waitTime)
+    IEnumerator waitAndShowAd(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
         sdhareScrpit sd =  plane.GetComponent<sdhareScrpit>();

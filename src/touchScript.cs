@@ -30,13 +30,13 @@ public class touchScript : MonoBehaviour
     public AudioClip emptySound;
 
     public GameObject[] tyre;   //用来保存转盘轮胎对象，用来设置子弹击中目标物的位置
-    public GameObject target;   //靶子对象，用于使靶子向上和向，并且通过WayAndPrint函数来设置靶子子弹击中的位置
+    public GameObject target;   //靶子对象，用于使靶子向上和向，并且通过WaitAndMoveTarget函数来设置靶子子弹击中的位置
 
     int currentTargetHit;       //目标物击中分数
     bool fireDown = false;      //鼠标左键一直按下标志
 
     public GameObject hole;     //弹孔对象
-    ArrayList array;            //击中目标物后，产生的弹孔集合。目标物变化后，自动销毁弹孔。
+    ArrayList holes;            //击中目标物后，产生的弹孔集合。目标物变化后，自动销毁弹孔。
 
     int best;                   //最高分数
 
@@ -93,7 +93,7 @@ public class touchScript : MonoBehaviour
 
                     holeInstance.transform.position = new Vector3(hit.point.x, hit.point.y, hit.point.z);
 
-                    array.Add(holeInstance);
+                    holes.Add(holeInstance);
 
                     MeshCollider mc = (MeshCollider)hit.collider;
                     Vector2 center = new Vector2(mc.bounds.center.x, mc.bounds.center.y);
@@ -103,9 +103,9 @@ public class touchScript : MonoBehaviour
                     // Ring number from distance to the centre as a fraction of the half-height,
                     // e.g. a hit at 0.15 of the extent floors to 1 and gives ring 9; anything
                     // beyond 0.5 of the extent scores nothing.
-                    int huan = 10 - Mathf.FloorToInt(dis / mc.bounds.extents.y * 10);
+                    int ring = 10 - Mathf.FloorToInt(dis / mc.bounds.extents.y * 10);
                     //弹痕在靶上的位置不同，获取的分数就不同
-                    switch (huan)
+                    switch (ring)
                     {
                         case 10:
                             currentTargetHit += 10;
@@ -161,7 +161,7 @@ public class touchScript : MonoBehaviour
     {
         yield return new WaitForSeconds(waitTime);
         currentTargetHit = 0;
-        foreach (GameObject temp in array)
+        foreach (GameObject temp in holes)
         {
             Destroy(temp);
         }
@@ -169,10 +169,10 @@ public class touchScript : MonoBehaviour
         Animator ani = target.GetComponent<Animator>();
         ani.SetBool("up", false);
 
-        StartCoroutine(WaitAndPrint(1F));
+        StartCoroutine(WaitAndMoveTarget(1F));
     }
 
-    IEnumerator WaitAndPrint(float waitTime)
+    IEnumerator WaitAndMoveTarget(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
         while (true)
@@ -220,13 +220,13 @@ public class touchScript : MonoBehaviour
         timeText.text = time + "";
         beginTime = Time.time;
         // The list survives disable and enable, so later enables only destroy the old holes.
-        if (array == null)
+        if (holes == null)
         {
-            array = new ArrayList();
+            holes = new ArrayList();
         }
         else
         {
-            foreach (GameObject temp in array)
+            foreach (GameObject temp in holes)
             {
                 Destroy(temp);
             }
@@ -248,7 +248,7 @@ public class touchScript : MonoBehaviour
     }
     private void OnDisable()
     {
-        foreach (GameObject temp in array)
+        foreach (GameObject temp in holes)
         {
             Destroy(temp);
         }
@@ -282,8 +282,8 @@ public class touchScript : MonoBehaviour
             }
             if (shakeTime >= 20)
             {
-                float hint = recoil / 10;
-                gunDeltaHeight += hint;
+                float step = recoil / 10;
+                gunDeltaHeight += step;
                 Vector3 temp;
                 float boundX, boundY;
 
@@ -291,8 +291,8 @@ public class touchScript : MonoBehaviour
                 // only jitters around just above the starting angle every 8th tick.
                 if (gunDeltaHeight < recoil* 1.5)
                 {
-                    temp = new Vector3(fixedX - hint, fixedY, 0);
-                    float Xhis = fixedX - hint;
+                    temp = new Vector3(fixedX - step, fixedY, 0);
+                    float Xhis = fixedX - step;
                     Debug.Log("改变之后=" + Xhis + "    eulerAnglesy=" + fixedY);
                     transform.rotation = Quaternion.Euler(temp);
                 }
@@ -313,9 +313,9 @@ public class touchScript : MonoBehaviour
             {
                 // Each step closes 1/shakeTime of the remaining gap, so the view is back at
                 // beginPoint when the count reaches zero.
-                float hintX = (beginPoint.x - fixedX) / shakeTime;
-                float hintY = (beginPoint.y - fixedY) / shakeTime;
-                Vector3 temp = new Vector3(fixedX + hintX, fixedY + hintY, 0);
+                float stepX = (beginPoint.x - fixedX) / shakeTime;
+                float stepY = (beginPoint.y - fixedY) / shakeTime;
+                Vector3 temp = new Vector3(fixedX + stepX, fixedY + stepY, 0);
                 transform.rotation = Quaternion.Euler(temp);
             }
 
