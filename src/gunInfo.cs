@@ -225,8 +225,7 @@ public class gunInfo : MonoBehaviour
             Animator imageAnim = image.GetComponent<Animator>();
             if (resetButton.gameObject.activeSelf == true)
             {//表示换弹被点击过，并且已经触发
-                GameObject target = Bullets;
-                int childrenNumber = target.transform.childCount;
+                int childrenNumber = Bullets.transform.childCount;
                 for (int i = childrenNumber - 1; i >= 0; i--)
                 {
                     Destroy(Bullets.transform.GetChild(i).gameObject);
@@ -312,8 +311,7 @@ public class gunInfo : MonoBehaviour
         if (resetButton.gameObject.activeSelf == true)
         {
             Animator imageAnim = image.GetComponent<Animator>();
-            GameObject target = Bullets;
-            int childrenNumber = target.transform.childCount;
+            int childrenNumber = Bullets.transform.childCount;
             for (int i = childrenNumber - 1; i >= 0; i--)
             {
                 Destroy(Bullets.transform.GetChild(i).gameObject);
@@ -475,8 +473,7 @@ public class gunInfo : MonoBehaviour
     {
         AudioSource audioSource = currentSprite.GetComponent<AudioSource>();
         audioSource.PlayOneShot(reloadSound, 1.0f);
-        GameObject target = Bullets;
-        int childrenNumber = target.transform.childCount;
+        int childrenNumber = Bullets.transform.childCount;
         for (int i = childrenNumber - 1; i >= 0; i--)
         {
             Destroy(Bullets.transform.GetChild(i).gameObject);

@@ -28,12 +28,11 @@ public class sence1 : MonoBehaviour
         Slider slider = GetComponent<Slider>();
         // The bar updates only on ticks divisible by a random divisor between 1 and 20, so it
         // advances in uneven jumps. With loadTime 5 at 2.5 s it shows 50%.
-        if (Time.realtimeSinceStartup < loadTime && ticks % (int)Random.Range(1, 20) == 0)
+        if (Time.realtimeSinceStartup < loadTime && ticks % Random.Range(1, 20) == 0)
         {//计时事件只在加载时间内
-            float test = Time.realtimeSinceStartup / loadTime * 100;
-            int a = (int)test;
-            slider.value = a;
-            text.text = a + "%";
+            int percent = (int)(Time.realtimeSinceStartup / loadTime * 100);
+            slider.value = percent;
+            text.text = percent + "%";
         }
         else if (!load && Time.realtimeSinceStartup >= loadTime)
         {

@@ -91,7 +91,7 @@ public class touchScript : MonoBehaviour
                    
                     GameObject holeInstance = Instantiate(hole, hit.collider.transform, true) as GameObject;
 
-                    holeInstance.transform.position = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+                    holeInstance.transform.position = hit.point;
 
                     holes.Add(holeInstance);
 
@@ -292,8 +292,7 @@ public class touchScript : MonoBehaviour
                 if (gunDeltaHeight < recoil* 1.5)
                 {
                     temp = new Vector3(fixedX - step, fixedY, 0);
-                    float Xhis = fixedX - step;
-                    Debug.Log("改变之后=" + Xhis + "    eulerAnglesy=" + fixedY);
+                    Debug.Log("改变之后=" + temp.x + "    eulerAnglesy=" + fixedY);
                     transform.rotation = Quaternion.Euler(temp);
                 }
                 else
@@ -328,7 +327,7 @@ public class touchScript : MonoBehaviour
         }
 
         //判断游戏状态
-        int currentTimer = time - ((int)Mathf.FloorToInt(Time.time - beginTime));
+        int currentTimer = time - Mathf.FloorToInt(Time.time - beginTime);
         // Remaining seconds, e.g. time 60 after 12.7 s gives 48; the round ends once this goes
         // below zero.
         if (currentTimer >= 0)
